@@ -75,7 +75,7 @@ namespace Telemetry.BL.RemoteIssueCreator.Properties {
         }
 
         /// <summary>
-        ///   Ищет локализованную строку, похожую на Журналы планировщика за {0}.
+        ///   Ищет локализованную строку, похожую на Журналы планировщика {0} за {1}.
         /// </summary>
         public static string AnyScheduleOnDate {
             get {
@@ -84,7 +84,7 @@ namespace Telemetry.BL.RemoteIssueCreator.Properties {
         }
         
         /// <summary>
-        ///   Ищет локализованную строку, похожую на Журналы планировщика за {0} (ZIP-архив).
+        ///   Ищет локализованную строку, похожую на Журналы планировщика {0} за {1} (ZIP-архив).
         /// </summary>
         public static string AnyScheduleOnDateZip {
             get {
