@@ -59,7 +59,7 @@ namespace Telemetry.BL.RemoteIssueCreator.ViewModels
             {
                 if (!success)
                 {
-                    ShowMessageBoxAction(Telemetry.BL.RemoteIssueCreator.Properties.Resources.LoginView_MB_InvalidAuth, Telemetry.BL.RemoteIssueCreator.Properties.Resources.MB_Title_Error, MessageBoxButton.OK, MessageBoxImage.Error); return;
+                    ShowMessageBoxAction?.Invoke(Telemetry.BL.RemoteIssueCreator.Properties.Resources.LoginView_MB_InvalidAuth, Telemetry.BL.RemoteIssueCreator.Properties.Resources.MB_Title_Error, MessageBoxButton.OK, MessageBoxImage.Error); return;
                 }
 
                 // The password is stored only when Remember is set; otherwise null is saved
@@ -70,7 +70,7 @@ namespace Telemetry.BL.RemoteIssueCreator.ViewModels
             }
             else
             {
-                ShowMessageBoxAction(Telemetry.BL.RemoteIssueCreator.Properties.Resources.MB_FailedToConnectToServer, Telemetry.BL.RemoteIssueCreator.Properties.Resources.MB_Title_Error, MessageBoxButton.OK, MessageBoxImage.Error); return;
+                ShowMessageBoxAction?.Invoke(Telemetry.BL.RemoteIssueCreator.Properties.Resources.MB_FailedToConnectToServer, Telemetry.BL.RemoteIssueCreator.Properties.Resources.MB_Title_Error, MessageBoxButton.OK, MessageBoxImage.Error); return;
             }
         }
 

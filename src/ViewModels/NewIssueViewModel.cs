@@ -126,6 +126,10 @@ namespace Telemetry.BL.RemoteIssueCreator.ViewModels
 
                 foreach (string fn in dlg.FileNames)
                 {
+                    // A file picked again is skipped and not counted twice.
+                    if (AttachedFiles.Any(x => x.FilePath == fn))
+                        continue;
+
                     var fi = new FileInfo(fn);
 
                     // The limit is checked against the running total, so with 900 MB attached and
@@ -137,12 +141,8 @@ namespace Telemetry.BL.RemoteIssueCreator.ViewModels
                         break;
                     }
 
-                    // The total grows even when the file is skipped below as a duplicate, so a
-                    // re-picked file still counts toward the limit.
                     summary_file_length += fi.Length;
-
-                    if (!AttachedFiles.Any(x => x.FilePath == fn))
-                        AttachedFiles.Add(new AttachmentInfo(Path.GetFileName(fn), Path.GetFileName(fn), Path.GetFullPath(fn), fi.Length));
+                    AttachedFiles.Add(new AttachmentInfo(Path.GetFileName(fn), Path.GetFileName(fn), Path.GetFullPath(fn), fi.Length));
                 }
 
                 string size = FileSizeToStringConverter.ConvertSize(summary_file_length);
