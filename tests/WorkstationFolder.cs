@@ -15,8 +15,6 @@ namespace Telemetry.BL.RemoteIssueCreator.Tests
 
         public string Root { get; } = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
 
-        public Tuple<string, string> SavedUserInfo { get; set; }
-
         public DjinDataProvider.DjinDataProvider Provider { get; }
 
         public WorkstationFolder()
@@ -42,7 +40,7 @@ namespace Telemetry.BL.RemoteIssueCreator.Tests
             var app_info = new AppInfo { WorkStation = "WS-1", RootPath = Root, AppName = "Example", AppVersion = "1.0" };
 
             Provider = new DjinDataProvider.DjinDataProvider(schedules, Path.Combine(Root, "Dumps"), Path.Combine(Root, "Logs"), Path.Combine(Root, "Settings"),
-                app_info, user_info => SavedUserInfo = user_info, () => SavedUserInfo);
+                app_info, null, null);
         }
 
         public string PathOf(string relative_path) => Path.Combine(Root, relative_path.Replace('/', Path.DirectorySeparatorChar));
