@@ -74,8 +74,12 @@ namespace Telemetry.BL.RemoteIssueCreator.ViewModels
 			_issueManager = new RemoteIssueManager();
 			_issueManager.Initialize( debug_log, service_uri );
 
-			if( _issueManager.Logged )
+			IsSigned = _issueManager.Logged;
+			if( IsSigned )
+			{
+				UpdateActiveIssues();
 				return;
+			}
 
 			// Deferred through the dispatcher so the dialog opens after construction, once
 			// MainWindow can be set as its owner.
@@ -181,8 +185,8 @@ namespace Telemetry.BL.RemoteIssueCreator.ViewModels
 			// The http open command is normally a quoted executable path followed by arguments;
 			// the text between the first pair of quotes is taken as the browser path.
 			string urlAssociation = @"http\shell\open\command";
-			RegistryKey browserPathKey = Registry.ClassesRoot.OpenSubKey(urlAssociation, false);			
-			return ((string)browserPathKey?.GetValue(null, null))?.Split('"')[1];
+			using( RegistryKey browserPathKey = Registry.ClassesRoot.OpenSubKey(urlAssociation, false) )
+				return ((string)browserPathKey?.GetValue(null, null))?.Split('"')[1];
 		}
 
 		public bool IsSigned { get; set; }

@@ -192,13 +192,14 @@ namespace Telemetry.BL.RemoteIssueCreator.ViewModels
                 return;
             }
 
-            // Only a new request gets the application header prepended to the body; comments are
-            // sent as typed.
+            // Only a new request gets the application header prepended to the sent body; comments
+            // are sent as typed, and BodyText keeps what was typed for another try.
+            var body_text = BodyText;
             if(!CommentMode)
             {
                 var app_info = _djinDataProvider.GetAppInfo();
 
-                BodyText = string.Format(Telemetry.BL.RemoteIssueCreator.Properties.Resources.IssueHeaderText,
+                body_text = string.Format(Telemetry.BL.RemoteIssueCreator.Properties.Resources.IssueHeaderText,
                     app_info.AppName,
                     app_info.AppVersion,
                     app_info.LicenceInfo,
@@ -210,7 +211,7 @@ namespace Telemetry.BL.RemoteIssueCreator.ViewModels
             {
                 Id = _issueId,
                 Title = TitleText,
-                Body = BodyText
+                Body = body_text
             };
 
             try
@@ -232,15 +233,17 @@ namespace Telemetry.BL.RemoteIssueCreator.ViewModels
                 if (!_issueManager.TryWriteNewIssue(message))
                 {
                     ShowMessageBoxAction?.Invoke(Telemetry.BL.RemoteIssueCreator.Properties.Resources.MB_FailedToConnectToServer, Telemetry.BL.RemoteIssueCreator.Properties.Resources.MB_Title_Error, MessageBoxButton.OK, MessageBoxImage.Error);
+                    return;
                 }
             }
             catch (Exception)
             {
                 ShowMessageBoxAction?.Invoke(Telemetry.BL.RemoteIssueCreator.Properties.Resources.ErrorWhileIssueCreation, Telemetry.BL.RemoteIssueCreator.Properties.Resources.MB_Title_Error, MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
             }
 
-            // The window closes with DialogResult true even after a size error shown above is
-            // skipped by the return, only when the send fails or throws.
+            // The window closes with DialogResult true only after the request was sent; after an
+            // error it stays open with the typed text.
             DialogResult = true;
             OnNeedToCloseWindow();
         }
