@@ -262,7 +262,6 @@ namespace Telemetry.BL.RemoteIssueCreator.ViewModels
             }
         }
 
-        #region Implementing HeaderSection
         #region Props
         private string _titleText;
         private string _bodyText;
@@ -296,9 +295,6 @@ namespace Telemetry.BL.RemoteIssueCreator.ViewModels
         }
 
         public Visibility DateVisibility => CommentMode ? Visibility.Collapsed : Visibility.Visible;
-        #endregion
-
-
         #endregion
     }
 }
