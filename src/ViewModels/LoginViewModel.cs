@@ -51,11 +51,9 @@ namespace Telemetry.BL.RemoteIssueCreator.ViewModels
 
         private void Login(string password)
         {
-            var login = LoginText;
-
             // A false return means the server could not be reached, while success false means it
             // answered and rejected the credentials.
-            if (_manager.TryCheckAuthentication(new Authentication { Login = login, Password = password }, out bool success))
+            if (_manager.TryCheckAuthentication(new Authentication { Login = LoginText, Password = password }, out bool success))
             {
                 if (!success)
                 {
